@@ -57,7 +57,7 @@ namespace Microsoft.RDX.Services
         public Int32 HR;
 
         public RdxException(string msg, Exception e)
-            : base(e.Message, e)
+            : base(msg, e)
         {
             ErrorCode = 0;
             ErrorMsg = e.Message;
@@ -90,6 +90,7 @@ namespace Microsoft.RDX.Services
                 // HR left at 0.
                 if (0 == ErrorCode)
                 {
+                    retval = HR;
                     StringWriter sWriter = new StringWriter();
 
                     // X prints the HRESULT as unsigned hex, so a failure code such as -2147024894
@@ -103,6 +104,7 @@ namespace Microsoft.RDX.Services
                     msg = "Win32 Error Code = " + ErrorCode.ToString() + "  " + ErrorMsg;
                 }
                 log.WriteEntry(msg, eType);
+                log.Dispose();
             }
             catch (Exception)
             {
@@ -110,7 +112,7 @@ namespace Microsoft.RDX.Services
             }
 
             // Exits even when writing to the event log failed. The exit code is the Win32 error
-            // code, or 0 when the error came from an exception.
+            // code, or the HRESULT when the error came from an exception.
             if (bAbort)
                 Environment.Exit(retval);
             // Returns -1 only when building or writing the event log entry threw, otherwise 0.

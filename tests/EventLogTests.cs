@@ -65,5 +65,25 @@ namespace Microsoft.RDX.Services.Tests
 
             Assert.Equal(-1, InEventLog(Path.Combine(plainFile, "log"), () => rdx.Record(EventLogEntryType.Error, false)));
         }
+
+        // Run as a program, this assembly records an error wrapping an exception and aborts.
+        public static void Main()
+        {
+            new RdxException("open failed", new FileNotFoundException("no such file", "a.txt")).Record(EventLogEntryType.Error, true);
+        }
+
+        [Fact]
+        public void RecordWithAbortExitsWithTheHResultOfTheWrappedException()
+        {
+            // CodeBase, as the test runner may load a shadow copy with no RdxServices.dll beside it
+            string program = new Uri(typeof(EventLogTests).Assembly.CodeBase).LocalPath;
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + program + "\"");
+            start.UseShellExecute = false;
+            Process aborted = Process.Start(start);
+            aborted.WaitForExit();
+
+            // 0x80070002, cut to its low byte by the platform
+            Assert.Equal(0x02, aborted.ExitCode);
+        }
     }
 }
