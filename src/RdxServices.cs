@@ -24,11 +24,11 @@ namespace Microsoft.RDX.Services
 		DOC_STATUS_INVALID_SIGNATURE = 7,
 	};
 
+	/// <summary>
+	/// Values fit in a byte to match the byte DocumentFormat fields.
+	/// </summary>
 	public enum DOCUMENTFORMAT: byte
 	{
-		/// <summary>
-		/// Values fit in a byte to match the byte DocumentFormat fields.
-		/// </summary>
 		DOC_RECEIVE_RECEIPT = 1,
 		DOC_SEND_RECEIPT = 2,
 		DOC_BINARY = 3,
