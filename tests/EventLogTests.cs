@@ -67,7 +67,7 @@ namespace Microsoft.RDX.Services.Tests
         }
 
         // Run as a program, this assembly records an error wrapping an exception and aborts.
-        public static void Main()
+        static void Main()
         {
             new RdxException("open failed", new FileNotFoundException("no such file", "a.txt")).Record(EventLogEntryType.Error, true);
         }
